@@ -115,9 +115,13 @@ namespace IRReportTool
                                     // original version
                                     byte[] dct = new byte[end];
                                     Array.Copy(binaryData, start, dct, 0, end);
-                                    using (MemoryStream memorystream = new MemoryStream(dct))
+                                    // The stream stays open: GDI+ reads it for the bitmap's whole life.
+                                    MemoryStream memorystream = new MemoryStream(dct);
                                     {
-                                        Bitmap bmp = new Bitmap(memorystream);
+                                        // Image.FromStream throws on data it cannot decode, under
+                                        // Mono too, where new Bitmap(stream) does not; that is
+                                        // what sends a one-byte line break to the retry below.
+                                        Bitmap bmp = (Bitmap)Image.FromStream(memorystream);
                                         PdfInfo pdfBmp = new PdfInfo();
                                         pdfBmp.bmp = bmp;
                                         // The offset of "endstream" is kept so that readPdfImage
@@ -135,9 +139,9 @@ namespace IRReportTool
                                         // alternative version
                                         byte[] dct = new byte[end + 1];
                                         Array.Copy(binaryData, start - 1, dct, 0, end);
-                                        using (MemoryStream memorystream = new MemoryStream(dct))
+                                        MemoryStream memorystream = new MemoryStream(dct);
                                         {
-                                            Bitmap bmp = new Bitmap(memorystream);
+                                            Bitmap bmp = (Bitmap)Image.FromStream(memorystream);
                                             PdfInfo pdfBmp = new PdfInfo();
                                             pdfBmp.bmp = bmp;
                                             pdfBmp.index = i;
