@@ -30,8 +30,9 @@ namespace IRReportTool
             foreach (Image img in pdf.readPdfImage(path))
             {
                 PictureBox pictureBox = new PictureBox();
-                pictureBox.SizeMode = PictureBoxSizeMode.AutoSize;
-                pictureBox.Image = img;
+                pictureBox.Size = img.Size;
+                // A 32 bpp copy: Mono's PictureBox leaves some 24 bpp bitmaps blank.
+                pictureBox.Image = new Bitmap(img);
                 flowLayoutPanel1.Controls.Add(pictureBox);
             }
             textBox1.Text = pdf.readPdfText(path);
