@@ -9,6 +9,9 @@ using System.Windows.Forms;
 using PdfSharp.Pdf.Filters;
 using Xunit;
 
+// Windows Forms and GDI+ under Mono crash when two tests draw at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace IRReportTool.Tests
 {
     public class MainWindowTests
