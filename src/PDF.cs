@@ -338,19 +338,20 @@ namespace IRReportTool
         /// </summary>
         private Bitmap ExportFlateByte(byte[] flateData, int width, int height)
         {
-            int bitsPerComponent = 8;
+            int bitsPerComponent = 1;
             FlateDecode deflateFilter = new FlateDecode();
 
             try
             {
                 byte[] pixelData = deflateFilter.Decode(flateData);
 
-                // Despite the name, this finds bits per pixel. Starting at 8, it grows until
-                // width*height*bits/8 equals the decoded length, so a 100 x 50 image with 15000
-                // bytes gives 24.
-                while ((pixelData.Length - ((width * height * bitsPerComponent) / 8)) != 0)
+                // Despite the name, this finds bits per pixel. Trying 1, then 8 up to 64, it stops
+                // where rows of width*bits bits, each padded to a whole byte, fill the decoded
+                // length, so a 100 x 50 image with 15000 bytes gives 24. With no match it ends at
+                // 65, which the switch rejects.
+                while (pixelData.Length != (int)Math.Ceiling(width * bitsPerComponent / 8.0) * height && bitsPerComponent <= 64)
                 {
-                    bitsPerComponent++;
+                    bitsPerComponent = Math.Max(bitsPerComponent + 1, 8);
                 }
 
                 System.Drawing.Imaging.PixelFormat pixelFormat;
@@ -381,12 +382,25 @@ namespace IRReportTool
                 }
 
                 // seems when using system drawing bit map images need flipping upside down and byte order reversing.
-                pixelData = pixelData.Reverse().ToArray();
+                // A 1-bit image skips this and the flip: they would reverse whole bytes, not the
+                // pixels packed in them.
+                if (bitsPerComponent > 1)
+                    pixelData = pixelData.Reverse().ToArray();
 
                 // The buffer reversal above and the 180 degree rotation below cancel out for rows
                 // and for pixels within a row. Only the bytes inside each pixel stay reversed, so
                 // RGB source order becomes the BGR order GDI+ stores for 24 bpp.
                 var bmp = new Bitmap(width, height, pixelFormat);
+                if (bitsPerComponent == 8)
+                {
+                    // 8 bit gray needs a gray ramp in place of the default palette.
+                    var palette = bmp.Palette;
+                    for (int i = 0; i < 256; i++)
+                    {
+                        palette.Entries[i] = Color.FromArgb(i, i, i);
+                    }
+                    bmp.Palette = palette;
+                }
                 var data = bmp.LockBits(new Rectangle(0, 0, width, height),
                     System.Drawing.Imaging.ImageLockMode.WriteOnly, pixelFormat);
                 // Source rows are packed with no padding, while GDI+ pads each row to a multiple
@@ -404,7 +418,8 @@ namespace IRReportTool
                 bmp.UnlockBits(data);
 
                 // flip bitmap
-                bmp.RotateFlip(RotateFlipType.Rotate180FlipNone);
+                if (bitsPerComponent > 1)
+                    bmp.RotateFlip(RotateFlipType.Rotate180FlipNone);
                 return bmp;
             }
             catch (Exception)

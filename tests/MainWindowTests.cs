@@ -41,7 +41,7 @@ namespace IRReportTool.Tests
                 // The stream that is not a JPEG is skipped; opening the file again replaces the images.
                 var images = main.Controls.Find("flowLayoutPanel1", true).Single().Controls
                     .Cast<PictureBox>().Select(p => (Bitmap)p.Image).ToList();
-                Assert.Equal(2, images.Count);
+                Assert.Equal(4, images.Count);
                 Assert.Equal(new Size(64, 48), images[0].Size);
                 Color jpeg = images[0].GetPixel(32, 24);
                 Assert.True(Math.Abs(jpeg.R - 200) < 10 && Math.Abs(jpeg.G - 40) < 10 && Math.Abs(jpeg.B - 90) < 10, jpeg.ToString());
@@ -49,6 +49,11 @@ namespace IRReportTool.Tests
                 Assert.Equal(new Size(101, 50), images[1].Size);
                 Assert.Equal(Color.FromArgb(200, 0, 128).ToArgb(), images[1].GetPixel(100, 0).ToArgb());
                 Assert.Equal(Color.FromArgb(0, 245, 128).ToArgb(), images[1].GetPixel(0, 49).ToArgb());
+
+                // 8-bit gray, then 1-bit: white at x == y and at x == 9.
+                Assert.Equal(Color.FromArgb(53, 53, 53).ToArgb(), images[2].GetPixel(5, 3).ToArgb());
+                Assert.Equal(new[] { Color.White, Color.Black, Color.White, Color.Black }.Select(c => c.ToArgb()),
+                    new[] { images[3].GetPixel(1, 1), images[3].GetPixel(1, 0), images[3].GetPixel(9, 2), images[3].GetPixel(8, 3) }.Select(c => c.ToArgb()));
             }
         }
 
@@ -65,8 +70,9 @@ namespace IRReportTool.Tests
 
         /// <summary>
         /// A two-page PDF with a text line on each page, then a JPEG image (with one-byte line
-        /// breaks around its data), a /DCTDecode stream that is not a JPEG, and a 101x50 Flate RGB
-        /// image whose pixel (x, y) is (2x, 5y, 128).
+        /// breaks around its data), a /DCTDecode stream that is not a JPEG, a 101x50 Flate RGB
+        /// image whose pixel (x, y) is (2x, 5y, 128), a 20x10 8-bit gray one of gray 10x + y and a
+        /// 10x4 1-bit one.
         /// </summary>
         private static string WritePdf()
         {
@@ -89,6 +95,15 @@ namespace IRReportTool.Tests
                     rgb.AddRange(new byte[] { (byte)(2 * x), (byte)(5 * y), 128 });
                 }
             }
+            var gray = new List<byte>();
+            for (int y = 0; y < 10; y++)
+            {
+                for (int x = 0; x < 20; x++)
+                {
+                    gray.Add((byte)(10 * x + y));
+                }
+            }
+            byte[] bits = { 0x80, 0x40, 0x40, 0x40, 0x20, 0x40, 0x10, 0x40 };
             const string image = "<</Type/XObject/Subtype/Image/Width {0}/Height {1}/ColorSpace/DeviceRGB/BitsPerComponent 8/Filter/{2}";
             var objects = new List<byte[]>
             {
@@ -102,6 +117,8 @@ namespace IRReportTool.Tests
                 Stream(string.Format(image, 64, 48, "DCTDecode"), jpeg, "\n"),
                 Stream(string.Format(image, 64, 48, "DCTDecode"), Ascii("no JPEG here")),
                 Stream(string.Format(image, 101, 50, "FlateDecode"), new FlateDecode().Encode(rgb.ToArray())),
+                Stream(string.Format(image, 20, 10, "FlateDecode").Replace("RGB", "Gray"), new FlateDecode().Encode(gray.ToArray())),
+                Stream(string.Format(image, 10, 4, "FlateDecode").Replace("RGB", "Gray").Replace("Component 8", "Component 1"), new FlateDecode().Encode(bits)),
             };
 
             var pdf = new MemoryStream();
