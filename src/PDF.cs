@@ -138,7 +138,7 @@ namespace IRReportTool
                                     {
                                         // alternative version
                                         byte[] dct = new byte[end + 1];
-                                        Array.Copy(binaryData, start - 1, dct, 0, end);
+                                        Array.Copy(binaryData, start - 1, dct, 0, end + 1);
                                         MemoryStream memorystream = new MemoryStream(dct);
                                         {
                                             Bitmap bmp = (Bitmap)Image.FromStream(memorystream);
