@@ -121,6 +121,7 @@ namespace IRReportTool
                             idx = j;
                             ObjectMoveFlag = true;
                             oldRect = areaRects[idx];
+                            dragPoint = e.Location;
                             break;
                         }
                     }
@@ -146,7 +147,9 @@ namespace IRReportTool
                     {
                         g.DrawRectangle(Pens.Red, new Rectangle(e.Location.X - 25, e.Location.Y - 25, 50, 50));
                     }
+                    Image old = pictureBox1.Image;
                     pictureBox1.Image = buffer;
+                    old?.Dispose();
 
                     pictureBox1.Invalidate();
 
@@ -255,8 +258,11 @@ namespace IRReportTool
                         g.DrawRectangle(Pens.Red, areaRects[idx]);
                         Font f = new Font("ＭＳ ゴシック", 12);
                         g.DrawString((idx + 1).ToString(), f, Brushes.Black, areaRects[idx]);
+                        f.Dispose();
                     }
+                    Image old = pictureBox1.Image;
                     pictureBox1.Image = buffer;
+                    old?.Dispose();
 
                     pictureBox1.Invalidate(); // 再描画
 
@@ -269,7 +275,7 @@ namespace IRReportTool
             else if(ObjectMoveFlag)
             {
                 // 長方形のドラッグ中
-                areaRects[idx] = new Rectangle(e.Location.X - oldRect.Width / 2, e.Location.Y - oldRect.Height / 2, oldRect.Width, oldRect.Height);
+                areaRects[idx] = new Rectangle(oldRect.X + e.Location.X - dragPoint.X, oldRect.Y + e.Location.Y - dragPoint.Y, oldRect.Width, oldRect.Height);
 
                 Bitmap buffer = new Bitmap(pictureBox1.Width, pictureBox1.Height);
                 using (Graphics g = Graphics.FromImage(buffer))
@@ -277,8 +283,11 @@ namespace IRReportTool
                     g.DrawRectangle(Pens.Red, areaRects[idx]);
                     Font f = new Font("ＭＳ ゴシック", 12);
                     g.DrawString((idx + 1).ToString(), f, Brushes.Black, areaRects[idx]);
+                    f.Dispose();
                 }
+                Image old = pictureBox1.Image;
                 pictureBox1.Image = buffer;
+                old?.Dispose();
 
                 pictureBox1.Invalidate(); // 再描画
 
@@ -297,8 +306,11 @@ namespace IRReportTool
                     g.DrawRectangle(Pens.Red, areaRects[idx]);
                     Font f = new Font("ＭＳ ゴシック", 12);
                     g.DrawString((idx+1).ToString(), f, Brushes.Black, areaRects[idx]);
+                    f.Dispose();
                 }
+                Image old = pictureBox1.Image;
                 pictureBox1.Image = buffer;
+                old?.Dispose();
 
                 pictureBox1.Invalidate(); // 再描画
 
@@ -315,6 +327,7 @@ namespace IRReportTool
                         g.DrawRectangle(Pens.Red, areaRects[i]);
                         Font f = new Font("ＭＳ ゴシック", 12);
                         g.DrawString((i + 1).ToString(), f, Brushes.Black, areaRects[i]);
+                        f.Dispose();
 
                         for(int j = 1; j < 9; j++)
                         {
@@ -322,7 +335,9 @@ namespace IRReportTool
                         }
                     }
                 }
+                Image old = pictureBox1.Image;
                 pictureBox1.Image = buffer;
+                old?.Dispose();
 
                 pictureBox1.Invalidate(); // 再描画
 
@@ -352,6 +367,7 @@ namespace IRReportTool
                 e.Graphics.DrawRectangle(Pens.Red, areaRects[i]);
                 Font f = new Font("ＭＳ ゴシック", 12);
                 e.Graphics.DrawString((i+1).ToString(), f, Brushes.Black, areaRects[i]);
+                f.Dispose();
 
                 for(int j = 1; j < 9; j++)
                 {
