@@ -456,10 +456,12 @@ namespace IRReportTool
         public string readPdfText(string path)
         {
             string result = "";
-            var pdfDoc = PdfiumViewer.PdfDocument.Load(path);
-            for (int i = 0; i < pdfDoc.PageCount; i++)
+            using (var pdfDoc = PdfiumViewer.PdfDocument.Load(path))
             {
-                result = result + pdfDoc.GetPdfText(i);
+                for (int i = 0; i < pdfDoc.PageCount; i++)
+                {
+                    result = result + pdfDoc.GetPdfText(i);
+                }
             }
             return result;
         }

@@ -6,7 +6,7 @@ using UglyToad.PdfPig.DocumentLayoutAnalysis.TextExtractor;
 
 namespace PdfiumViewer
 {
-    public class PdfDocument
+    public class PdfDocument : IDisposable
     {
         private readonly List<string> pageTexts = new List<string>();
 
@@ -34,6 +34,11 @@ namespace PdfiumViewer
         public string GetPdfText(int page)
         {
             return pageTexts[page];
+        }
+
+        /// <summary>Nothing to release: Load has already read every page and closed the file.</summary>
+        public void Dispose()
+        {
         }
     }
 }
