@@ -66,7 +66,7 @@ namespace IRReportTool
 
             int start = 0;
             int end = 0;
-            bool png = false;
+            bool dctDecode = false;
 
             // The bound leaves room for the longest marker, "/DCTDecode" at 10 bytes, so every
             // copy below stays inside the array.
@@ -87,11 +87,11 @@ namespace IRReportTool
                         // marks the stream of the object it appears in.
                         if (j == 1)
                         {
-                            png = false;
+                            dctDecode = false;
                         }
                         if (j == 0)
                         {
-                            png = true;
+                            dctDecode = true;
                         }
                         if (j == 3)
                         {
@@ -108,7 +108,7 @@ namespace IRReportTool
                             // bytes, offsets 100 to 1099.
                             end = i - 3 - start + 1;
 
-                            if (png)
+                            if (dctDecode)
                             {
                                 try
                                 {
