@@ -65,7 +65,7 @@ namespace IRReportTool
 
 
             int start = 0;
-            int end = 0;
+            int length = 0;
             bool dctDecode = false;
 
             // The bound leaves room for the longest marker, "/DCTDecode" at 10 bytes, so every
@@ -106,15 +106,15 @@ namespace IRReportTool
                             // The length runs up to two bytes before "endstream", leaving out the
                             // line break. With start 100 and "endstream" at 1102, this gives 1000
                             // bytes, offsets 100 to 1099.
-                            end = i - 3 - start + 1;
+                            length = i - 3 - start + 1;
 
                             if (dctDecode)
                             {
                                 try
                                 {
                                     // original version
-                                    byte[] dct = new byte[end];
-                                    Array.Copy(binaryData, start, dct, 0, end);
+                                    byte[] dct = new byte[length];
+                                    Array.Copy(binaryData, start, dct, 0, length);
                                     // The stream stays open: GDI+ reads it for the bitmap's whole life.
                                     MemoryStream memorystream = new MemoryStream(dct);
                                     {
@@ -137,8 +137,8 @@ namespace IRReportTool
                                     try
                                     {
                                         // alternative version
-                                        byte[] dct = new byte[end + 1];
-                                        Array.Copy(binaryData, start - 1, dct, 0, end + 1);
+                                        byte[] dct = new byte[length + 1];
+                                        Array.Copy(binaryData, start - 1, dct, 0, length + 1);
                                         MemoryStream memorystream = new MemoryStream(dct);
                                         {
                                             Bitmap bmp = (Bitmap)Image.FromStream(memorystream);
@@ -189,7 +189,7 @@ namespace IRReportTool
             int w = 0;
             int h = 0;
             int start = 0;
-            int end = 0;
+            int length = 0;
 
             bool flateXObject = false;
             bool flateDecode = false;
@@ -279,15 +279,15 @@ namespace IRReportTool
                         }
                         if (j == 4)
                         {
-                            end = i - 3 - start + 1;
+                            length = i - 3 - start + 1;
                             if (flateXObject)
                             {
                                 // Width and height must both be positive, since they size the
                                 // bitmap and the expected pixel count.
                                 if (flateDecode && w > 0 && h > 0)
                                 {
-                                    byte[] flate = new byte[end];
-                                    Array.Copy(binaryData, start, flate, 0, end);
+                                    byte[] flate = new byte[length];
+                                    Array.Copy(binaryData, start, flate, 0, length);
                                     try
                                     {
                                         Bitmap bmp = ExportFlateByte(flate, w, h);
@@ -302,8 +302,8 @@ namespace IRReportTool
                                         // Retries from one byte earlier, for files with a
                                         // single-byte line break after "stream". This copy also
                                         // takes one more byte.
-                                        byte[] flate2 = new byte[end + 1];
-                                        Array.Copy(binaryData, start - 1, flate2, 0, end + 1);
+                                        byte[] flate2 = new byte[length + 1];
+                                        Array.Copy(binaryData, start - 1, flate2, 0, length + 1);
                                         try
                                         {
                                             Bitmap bmp = ExportFlateByte(flate2, w, h);
