@@ -167,21 +167,21 @@ namespace IRReportTool
             List<PdfInfo> bmpList = new List<PdfInfo>();
 
             byte[] binaryData = File.ReadAllBytes(path);
-            int headerOriginalCnt = 7;
-            int headerCnt = 2;
+            int headerCnt = 7;
+            int terminatorCnt = 2;
             // Only the first seven strings are scanned for. "/" and ">" end the number read after
             // "Width " or "Height ".
-            string[] headerOriginalStr = { "/FlateDecode", "/XObject", "endobj", "stream", "endstream", "Width ", "Height ", "/", ">" };
-            byte[][] headerOriginal = new byte[headerOriginalCnt + headerCnt][];
+            string[] headerStr = { "/FlateDecode", "/XObject", "endobj", "stream", "endstream", "Width ", "Height ", "/", ">" };
+            byte[][] header = new byte[headerCnt + terminatorCnt][];
 
-            for (int i = 0; i < headerOriginalCnt + headerCnt; i++)
+            for (int i = 0; i < headerCnt + terminatorCnt; i++)
             {
-                headerOriginal[i] = Encoding.ASCII.GetBytes(headerOriginalStr[i]);
+                header[i] = Encoding.ASCII.GetBytes(headerStr[i]);
             }
-            byte[][] header = new byte[headerOriginalCnt][];
-            for (int i = 0; i < headerOriginalCnt; i++)
+            byte[][] temp = new byte[headerCnt][];
+            for (int i = 0; i < headerCnt; i++)
             {
-                header[i] = new byte[headerOriginal[i].Length];
+                temp[i] = new byte[header[i].Length];
             }
 
             byte[] c = new byte[1];
@@ -196,17 +196,17 @@ namespace IRReportTool
 
             // "/FlateDecode" at 12 bytes is the longest scanned marker, so the bound keeps every
             // copy inside the array.
-            for (int i = 0; i < binaryData.Length - headerOriginalStr[0].Length; i++)
+            for (int i = 0; i < binaryData.Length - headerStr[0].Length; i++)
             {
-                for (int j = 0; j < headerOriginalCnt; j++)
+                for (int j = 0; j < headerCnt; j++)
                 {
-                    Array.Copy(binaryData, i, header[j], 0, headerOriginal[j].Length);
+                    Array.Copy(binaryData, i, temp[j], 0, header[j].Length);
                 }
 
-                bool[] result = new bool[headerOriginalCnt];
-                for (int j = 0; j < headerOriginalCnt; j++)
+                bool[] result = new bool[headerCnt];
+                for (int j = 0; j < headerCnt; j++)
                 {
-                    result[j] = headerOriginal[j].SequenceEqual(header[j]);
+                    result[j] = header[j].SequenceEqual(temp[j]);
                     if (result[j])
                     {
                         if (j == 5)
@@ -219,8 +219,8 @@ namespace IRReportTool
                             byte[] value_byte = new byte[0];
                             while (true)
                             {
-                                Array.Copy(binaryData, k + headerOriginal[j].Length, c, 0, 1);
-                                if (headerOriginal[7].SequenceEqual(c) || headerOriginal[8].SequenceEqual(c))
+                                Array.Copy(binaryData, k + header[j].Length, c, 0, 1);
+                                if (header[7].SequenceEqual(c) || header[8].SequenceEqual(c))
                                 {
                                     if (value_byte.Length == 0)
                                         break;
@@ -240,8 +240,8 @@ namespace IRReportTool
                             byte[] value_byte = new byte[0];
                             while (true)
                             {
-                                Array.Copy(binaryData, k + headerOriginal[j].Length, c, 0, 1);
-                                if (headerOriginal[7].SequenceEqual(c) || headerOriginal[8].SequenceEqual(c))
+                                Array.Copy(binaryData, k + header[j].Length, c, 0, 1);
+                                if (header[7].SequenceEqual(c) || header[8].SequenceEqual(c))
                                 {
                                     if (value_byte.Length == 0)
                                         break;
@@ -275,7 +275,7 @@ namespace IRReportTool
 
                         if (j == 3)
                         {
-                            start = i + headerOriginal[j].Length + 2;
+                            start = i + header[j].Length + 2;
                         }
                         if (j == 4)
                         {
