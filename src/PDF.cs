@@ -338,25 +338,24 @@ namespace IRReportTool
         /// </summary>
         private Bitmap ExportFlateByte(byte[] flateData, int width, int height)
         {
-            int bitsPerComponent = 1;
+            int bitsPerPixel = 1;
             FlateDecode deflateFilter = new FlateDecode();
 
             try
             {
                 byte[] pixelData = deflateFilter.Decode(flateData);
 
-                // Despite the name, this finds bits per pixel. Trying 1, then 8 up to 64, it stops
-                // where rows of width*bits bits, each padded to a whole byte, fill the decoded
-                // length, so a 100 x 50 image with 15000 bytes gives 24. With no match it ends at
-                // 65, which the switch rejects.
-                while (pixelData.Length != (int)Math.Ceiling(width * bitsPerComponent / 8.0) * height && bitsPerComponent <= 64)
+                // Trying 1, then 8 up to 64, this stops where rows of width*bits bits, each padded
+                // to a whole byte, fill the decoded length, so a 100 x 50 image with 15000 bytes
+                // gives 24. With no match it ends at 65, which the switch rejects.
+                while (pixelData.Length != (int)Math.Ceiling(width * bitsPerPixel / 8.0) * height && bitsPerPixel <= 64)
                 {
-                    bitsPerComponent = Math.Max(bitsPerComponent + 1, 8);
+                    bitsPerPixel = Math.Max(bitsPerPixel + 1, 8);
                 }
 
                 System.Drawing.Imaging.PixelFormat pixelFormat;
 
-                switch (bitsPerComponent)
+                switch (bitsPerPixel)
                 {
                     case 1:
                         pixelFormat = System.Drawing.Imaging.PixelFormat.Format1bppIndexed;
@@ -378,20 +377,20 @@ namespace IRReportTool
                         pixelFormat = System.Drawing.Imaging.PixelFormat.Format64bppArgb;
                         break;
                     default:
-                        throw new Exception("Unknown pixel format " + bitsPerComponent);
+                        throw new Exception("Unknown pixel format " + bitsPerPixel);
                 }
 
                 // seems when using system drawing bit map images need flipping upside down and byte order reversing.
                 // A 1-bit image skips this and the flip: they would reverse whole bytes, not the
                 // pixels packed in them.
-                if (bitsPerComponent > 1)
+                if (bitsPerPixel > 1)
                     pixelData = pixelData.Reverse().ToArray();
 
                 // The buffer reversal above and the 180 degree rotation below cancel out for rows
                 // and for pixels within a row. Only the bytes inside each pixel stay reversed, so
                 // RGB source order becomes the BGR order GDI+ stores for 24 bpp.
                 var bmp = new Bitmap(width, height, pixelFormat);
-                if (bitsPerComponent == 8)
+                if (bitsPerPixel == 8)
                 {
                     // 8 bit gray needs a gray ramp in place of the default palette.
                     var palette = bmp.Palette;
@@ -406,7 +405,7 @@ namespace IRReportTool
                 // Source rows are packed with no padding, while GDI+ pads each row to a multiple
                 // of four bytes, so rows are copied one at a time. At width 101 and 24 bits, the
                 // source stride is 303 and data.Stride is 304.
-                int stride = (int)Math.Ceiling(width * bitsPerComponent / 8.0);
+                int stride = (int)Math.Ceiling(width * bitsPerPixel / 8.0);
                 for (int i = 0; i < height; i++)
                 {
                     int sourceStartingIndex = i * stride;
@@ -418,7 +417,7 @@ namespace IRReportTool
                 bmp.UnlockBits(data);
 
                 // flip bitmap
-                if (bitsPerComponent > 1)
+                if (bitsPerPixel > 1)
                     bmp.RotateFlip(RotateFlipType.Rotate180FlipNone);
                 return bmp;
             }
