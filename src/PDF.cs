@@ -224,7 +224,7 @@ namespace IRReportTool
                                 {
                                     if (value_byte.Length == 0)
                                         break;
-                                    w = CheckValue(value_byte);
+                                    w = ParseNumber(value_byte);
                                     break;
                                 }
                                 cnt++;
@@ -245,7 +245,7 @@ namespace IRReportTool
                                 {
                                     if (value_byte.Length == 0)
                                         break;
-                                    h = CheckValue(value_byte);
+                                    h = ParseNumber(value_byte);
                                     break;
                                 }
                                 cnt++;
@@ -431,7 +431,7 @@ namespace IRReportTool
         /// Builds an integer from the decimal digits in the bytes, right to left, skipping anything
         /// else such as spaces. " 480\n" gives 480, and input with no digits gives 0.
         /// </summary>
-        private int CheckValue(byte[] valueBytes)
+        private int ParseNumber(byte[] valueBytes)
         {
             int result = 0;
             string value = Encoding.ASCII.GetString(valueBytes);
