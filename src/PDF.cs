@@ -77,11 +77,9 @@ namespace IRReportTool
                     Array.Copy(binaryData, i, temp[j], 0, header[j].Length);
                 }
 
-                bool[] result = new bool[headerCnt];
                 for (int j = 0; j < headerCnt; j++)
                 {
-                    result[j] = header[j].SequenceEqual(temp[j]);
-                    if (result[j])
+                    if (header[j].SequenceEqual(temp[j]))
                     {
                         // " obj" opens a new object and clears the flag, so "/DCTDecode" only
                         // marks the stream of the object it appears in.
@@ -203,11 +201,9 @@ namespace IRReportTool
                     Array.Copy(binaryData, i, temp[j], 0, header[j].Length);
                 }
 
-                bool[] result = new bool[headerCnt];
                 for (int j = 0; j < headerCnt; j++)
                 {
-                    result[j] = header[j].SequenceEqual(temp[j]);
-                    if (result[j])
+                    if (header[j].SequenceEqual(temp[j]))
                     {
                         if (j == 5)
                         {
@@ -411,7 +407,7 @@ namespace IRReportTool
                     int sourceStartingIndex = i * stride;
                     int destinationStartingIndex = i * data.Stride;
 
-                    Marshal.Copy(pixelData, sourceStartingIndex, new IntPtr((long)data.Scan0 + destinationStartingIndex), stride);
+                    Marshal.Copy(pixelData, sourceStartingIndex, data.Scan0 + destinationStartingIndex, stride);
                 }
 
                 bmp.UnlockBits(data);
