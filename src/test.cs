@@ -114,8 +114,7 @@ namespace IRReportTool
                 {
                     for (int j = 0; j < areaRects.Count; j++)
                     {
-                        Point p = new Point(e.X, e.Y);
-                        if (areaRects[j].Contains(p))
+                        if (areaRects[j].Contains(e.Location))
                         {
                             Console.WriteLine("Left Inner");
                             idx = j;
@@ -166,8 +165,7 @@ namespace IRReportTool
             {
                 for (int j = 0; j < areaRects.Count; j++)
                 {
-                    Point p = new Point(e.X, e.Y);
-                    if (areaRects[j].Contains(p))
+                    if (areaRects[j].Contains(e.Location))
                     {
                         Console.WriteLine("Right Inner");
                         // Makes OnMouseUp redraw all remaining areas; the numbers after the
