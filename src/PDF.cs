@@ -337,90 +337,83 @@ namespace IRReportTool
             int bitsPerPixel = 1;
             FlateDecode deflateFilter = new FlateDecode();
 
-            try
+            byte[] pixelData = deflateFilter.Decode(flateData);
+
+            // Trying 1, then 8 up to 64, this stops where rows of width*bits bits, each padded
+            // to a whole byte, fill the decoded length, so a 100 x 50 image with 15000 bytes
+            // gives 24. With no match it ends at 65, which the switch rejects.
+            while (pixelData.Length != (int)Math.Ceiling(width * bitsPerPixel / 8.0) * height && bitsPerPixel <= 64)
             {
-                byte[] pixelData = deflateFilter.Decode(flateData);
-
-                // Trying 1, then 8 up to 64, this stops where rows of width*bits bits, each padded
-                // to a whole byte, fill the decoded length, so a 100 x 50 image with 15000 bytes
-                // gives 24. With no match it ends at 65, which the switch rejects.
-                while (pixelData.Length != (int)Math.Ceiling(width * bitsPerPixel / 8.0) * height && bitsPerPixel <= 64)
-                {
-                    bitsPerPixel = Math.Max(bitsPerPixel + 1, 8);
-                }
-
-                System.Drawing.Imaging.PixelFormat pixelFormat;
-
-                switch (bitsPerPixel)
-                {
-                    case 1:
-                        pixelFormat = System.Drawing.Imaging.PixelFormat.Format1bppIndexed;
-                        break;
-                    case 8:
-                        // 8 bit gray
-                        pixelFormat = System.Drawing.Imaging.PixelFormat.Format8bppIndexed;
-                        break;
-                    case 16:
-                        pixelFormat = System.Drawing.Imaging.PixelFormat.Format16bppArgb1555;
-                        break;
-                    case 24:
-                        pixelFormat = System.Drawing.Imaging.PixelFormat.Format24bppRgb;
-                        break;
-                    case 32:
-                        pixelFormat = System.Drawing.Imaging.PixelFormat.Format32bppArgb;
-                        break;
-                    case 64:
-                        pixelFormat = System.Drawing.Imaging.PixelFormat.Format64bppArgb;
-                        break;
-                    default:
-                        throw new Exception("Unknown pixel format " + bitsPerPixel);
-                }
-
-                // seems when using system drawing bit map images need flipping upside down and byte order reversing.
-                // A 1-bit image skips this and the flip: they would reverse whole bytes, not the
-                // pixels packed in them.
-                if (bitsPerPixel > 1)
-                    pixelData = pixelData.Reverse().ToArray();
-
-                // The buffer reversal above and the 180 degree rotation below cancel out for rows
-                // and for pixels within a row. Only the bytes inside each pixel stay reversed, so
-                // RGB source order becomes the BGR order GDI+ stores for 24 bpp.
-                var bmp = new Bitmap(width, height, pixelFormat);
-                if (bitsPerPixel == 8)
-                {
-                    // 8 bit gray needs a gray ramp in place of the default palette.
-                    var palette = bmp.Palette;
-                    for (int i = 0; i < 256; i++)
-                    {
-                        palette.Entries[i] = Color.FromArgb(i, i, i);
-                    }
-                    bmp.Palette = palette;
-                }
-                var data = bmp.LockBits(new Rectangle(0, 0, width, height),
-                    System.Drawing.Imaging.ImageLockMode.WriteOnly, pixelFormat);
-                // Source rows are packed with no padding, while GDI+ pads each row to a multiple
-                // of four bytes, so rows are copied one at a time. At width 101 and 24 bits, the
-                // source stride is 303 and data.Stride is 304.
-                int stride = (int)Math.Ceiling(width * bitsPerPixel / 8.0);
-                for (int i = 0; i < height; i++)
-                {
-                    int sourceStartingIndex = i * stride;
-                    int destinationStartingIndex = i * data.Stride;
-
-                    Marshal.Copy(pixelData, sourceStartingIndex, data.Scan0 + destinationStartingIndex, stride);
-                }
-
-                bmp.UnlockBits(data);
-
-                // flip bitmap
-                if (bitsPerPixel > 1)
-                    bmp.RotateFlip(RotateFlipType.Rotate180FlipNone);
-                return bmp;
+                bitsPerPixel = Math.Max(bitsPerPixel + 1, 8);
             }
-            catch (Exception)
+
+            System.Drawing.Imaging.PixelFormat pixelFormat;
+
+            switch (bitsPerPixel)
             {
-                throw;
+                case 1:
+                    pixelFormat = System.Drawing.Imaging.PixelFormat.Format1bppIndexed;
+                    break;
+                case 8:
+                    // 8 bit gray
+                    pixelFormat = System.Drawing.Imaging.PixelFormat.Format8bppIndexed;
+                    break;
+                case 16:
+                    pixelFormat = System.Drawing.Imaging.PixelFormat.Format16bppArgb1555;
+                    break;
+                case 24:
+                    pixelFormat = System.Drawing.Imaging.PixelFormat.Format24bppRgb;
+                    break;
+                case 32:
+                    pixelFormat = System.Drawing.Imaging.PixelFormat.Format32bppArgb;
+                    break;
+                case 64:
+                    pixelFormat = System.Drawing.Imaging.PixelFormat.Format64bppArgb;
+                    break;
+                default:
+                    throw new Exception("Unknown pixel format " + bitsPerPixel);
             }
+
+            // seems when using system drawing bit map images need flipping upside down and byte order reversing.
+            // A 1-bit image skips this and the flip: they would reverse whole bytes, not the
+            // pixels packed in them.
+            if (bitsPerPixel > 1)
+                pixelData = pixelData.Reverse().ToArray();
+
+            // The buffer reversal above and the 180 degree rotation below cancel out for rows
+            // and for pixels within a row. Only the bytes inside each pixel stay reversed, so
+            // RGB source order becomes the BGR order GDI+ stores for 24 bpp.
+            var bmp = new Bitmap(width, height, pixelFormat);
+            if (bitsPerPixel == 8)
+            {
+                // 8 bit gray needs a gray ramp in place of the default palette.
+                var palette = bmp.Palette;
+                for (int i = 0; i < 256; i++)
+                {
+                    palette.Entries[i] = Color.FromArgb(i, i, i);
+                }
+                bmp.Palette = palette;
+            }
+            var data = bmp.LockBits(new Rectangle(0, 0, width, height),
+                System.Drawing.Imaging.ImageLockMode.WriteOnly, pixelFormat);
+            // Source rows are packed with no padding, while GDI+ pads each row to a multiple
+            // of four bytes, so rows are copied one at a time. At width 101 and 24 bits, the
+            // source stride is 303 and data.Stride is 304.
+            int stride = (int)Math.Ceiling(width * bitsPerPixel / 8.0);
+            for (int i = 0; i < height; i++)
+            {
+                int sourceStartingIndex = i * stride;
+                int destinationStartingIndex = i * data.Stride;
+
+                Marshal.Copy(pixelData, sourceStartingIndex, data.Scan0 + destinationStartingIndex, stride);
+            }
+
+            bmp.UnlockBits(data);
+
+            // flip bitmap
+            if (bitsPerPixel > 1)
+                bmp.RotateFlip(RotateFlipType.Rotate180FlipNone);
+            return bmp;
         }
 
         /// <summary>
