@@ -115,18 +115,16 @@ namespace IRReportTool
                                     Array.Copy(binaryData, start, dct, 0, length);
                                     // The stream stays open: GDI+ reads it for the bitmap's whole life.
                                     MemoryStream memorystream = new MemoryStream(dct);
-                                    {
-                                        // Image.FromStream throws on data it cannot decode, under
-                                        // Mono too, where new Bitmap(stream) does not; that is
-                                        // what sends a one-byte line break to the retry below.
-                                        Bitmap bmp = (Bitmap)Image.FromStream(memorystream);
-                                        PdfInfo pdfBmp = new PdfInfo();
-                                        pdfBmp.bmp = bmp;
-                                        // The offset of "endstream" is kept so that readPdfImage
-                                        // can put JPEG and Flate images into file order.
-                                        pdfBmp.index = i;
-                                        bmpList.Add(pdfBmp);
-                                    }
+                                    // Image.FromStream throws on data it cannot decode, under
+                                    // Mono too, where new Bitmap(stream) does not; that is
+                                    // what sends a one-byte line break to the retry below.
+                                    Bitmap bmp = (Bitmap)Image.FromStream(memorystream);
+                                    PdfInfo pdfBmp = new PdfInfo();
+                                    pdfBmp.bmp = bmp;
+                                    // The offset of "endstream" is kept so that readPdfImage
+                                    // can put JPEG and Flate images into file order.
+                                    pdfBmp.index = i;
+                                    bmpList.Add(pdfBmp);
                                 }
                                 catch
                                 {
@@ -138,13 +136,11 @@ namespace IRReportTool
                                         byte[] dct = new byte[length + 1];
                                         Array.Copy(binaryData, start - 1, dct, 0, length + 1);
                                         MemoryStream memorystream = new MemoryStream(dct);
-                                        {
-                                            Bitmap bmp = (Bitmap)Image.FromStream(memorystream);
-                                            PdfInfo pdfBmp = new PdfInfo();
-                                            pdfBmp.bmp = bmp;
-                                            pdfBmp.index = i;
-                                            bmpList.Add(pdfBmp);
-                                        }
+                                        Bitmap bmp = (Bitmap)Image.FromStream(memorystream);
+                                        PdfInfo pdfBmp = new PdfInfo();
+                                        pdfBmp.bmp = bmp;
+                                        pdfBmp.index = i;
+                                        bmpList.Add(pdfBmp);
                                     }
                                     catch
                                     {
